@@ -38,7 +38,7 @@ public class FaQsBff2Controller : ApiControllerBase
 
     [HttpGet]
     [ProducesResponseType(typeof(ResponsePagination<QuestionAnswerResponseModel>), StatusCodes.Status200OK)]
-    public async Task<IActionResult> GetAll([FromQuery] List<string>? labels, [FromQuery] string type,
+    public async Task<IActionResult> GetAll([FromQuery] List<string>? labels, [FromQuery] string? type,
         [FromQuery] string? languageCode, [FromQuery] bool? pickRandom, [FromQuery] List<Guid>? relatedObjId, [FromQuery] int page = 1,
         [FromQuery] int size = 20, [FromQuery] string sort = "", [FromQuery] string filter = "{ }")
     {
@@ -99,7 +99,7 @@ public class FaQsBff2Controller : ApiControllerBase
     [HttpGet("{type}")]
     [ProducesResponseType(typeof(ResponsePagination<QuestionAnswerResponseModel>), StatusCodes.Status200OK)]
     public async Task<IActionResult> GetAll(string type, [FromQuery] List<string> labels,
-        [FromQuery] string languageCode,
+        [FromQuery] string? languageCode,
         [FromQuery] List<Guid> relatedObjId,
         [FromQuery] bool? pickRandom = true, [FromQuery] int page = 1, [FromQuery] int size = 20,
         [FromQuery] string sort = "", [FromQuery] string filter = "{ }")
